@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Stops the arms following the cursor while the pointer is over the house body.
+/// </summary>
+public class HouseBodyController : MonoBehaviour
+{
+    public HouseController houseController;
+
+    private void OnMouseEnter()
+    {
+        Debug.Log($"Entered house collider");
+        // Moving the pointer off the house turns arm tracking back on.
+        houseController.UpdateArms = false;
+    }
+
+    private void OnMouseExit()
+    {
+        Debug.Log($"Exited house collider");
+        houseController.UpdateArms = true;
+    }
+}
