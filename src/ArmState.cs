@@ -1,0 +1,6 @@
+public enum ArmState
+{
+    NONE,
+    UP,
+    DOWN
+}

@@ -1,0 +1,5 @@
+public enum EnemyDirection
+{
+    LEFT,
+    RIGHT
+}

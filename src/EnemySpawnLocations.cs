@@ -1,0 +1,11 @@
+public enum EnemySpawnLocations
+{
+    SouthWest,
+    West,
+    NorthWest,
+    NorthNorthWest,
+    SouthEast,
+    East,
+    NorthEast,
+    NorthNorthEast
+}

@@ -1,0 +1,45 @@
+// Stand-ins for Unity's UI (UnityEngine.UI), TextMeshPro (TMPro) and the editor (UnityEditor): plain
+// replacements with only what the game's scripts and its start call.
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : MonoBehaviour
+    {
+        public Color color = Color.white;
+    }
+
+    public class Image : Graphic
+    {
+        public float fillAmount = 1;
+    }
+
+    public class Button : MonoBehaviour
+    {
+        public UnityEvent onClick = new UnityEvent();
+        public bool interactable = true;
+    }
+}
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : Graphic
+    {
+        public string text = "";
+    }
+}
+
+namespace UnityEditor
+{
+    public static class EditorApplication
+    {
+        // Setting it false ends play, as Application.Quit does.
+        public static bool isPlaying
+        {
+            get => Application.isPlaying;
+            set => Application.isPlaying = value;
+        }
+    }
+}
