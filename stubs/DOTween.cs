@@ -38,7 +38,7 @@ namespace DG.Tweening
         internal bool Advance(float dt)
         {
             elapsed = elapsed < 0 ? 0 : elapsed + dt;
-            return !Goto(elapsed) || elapsed >= duration;
+            return !Goto(Math.Min(elapsed, duration)) || elapsed >= duration;
         }
     }
 
@@ -68,7 +68,7 @@ namespace DG.Tweening
             }
             float t = duration <= 0 ? 1 : Math.Min(time / duration, 1);
             t = ease == Ease.InSine ? 1 - MathF.Cos(t * MathF.PI / 2) : ease == Ease.OutSine ? MathF.Sin(t * MathF.PI / 2) : t;
-            set(from + (to - from) * t);
+            set(t >= 1 ? to : from + (to - from) * t);
             return true;
         }
     }
@@ -111,9 +111,10 @@ namespace DG.Tweening
             {
                 var (at, tween, callback) = steps[i];
                 if (time < at || done.Contains(i)) continue;
-                if (tween == null) { done.Add(i); Engine.Guard(() => callback()); }
-                else if (!tween.Goto(time - at)) return false;
-                else if (time - at >= tween.duration) done.Add(i);
+                bool ends = tween == null || time >= at + tween.duration;
+                if (ends) done.Add(i);
+                if (tween == null) Engine.Guard(() => callback());
+                else if (!tween.Goto(ends ? tween.duration : time - at)) return false;
             }
             return true;
         }
