@@ -32,7 +32,8 @@ namespace UnityEngine
         {
             frameCount++;
             Time.deltaTime = dt * Time.timeScale;
-            var colliders = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+            var colliders = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider2D>())
+                .Where(c => c.enabled).Select(c => (c, c.Bounds())).ToList();
             Overlaps(colliders);
             Pointer(colliders);
             foreach (var behaviour in Behaviours().Where(b => !b.started))
@@ -123,14 +124,13 @@ namespace UnityEngine
         static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
             a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
 
-        static void Overlaps(List<Collider2D> colliders)
+        static void Overlaps(List<(Collider2D collider, (Vector3, Vector3) bounds)> colliders)
         {
             var now = new HashSet<(Collider2D, Collider2D)>();
-            var bounds = colliders.Select(c => c.Bounds()).ToList();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
-                    if (colliders[i].gameObject != colliders[j].gameObject && Overlap(bounds[i], bounds[j]))
-                        now.Add((colliders[i], colliders[j]));
+                    if (colliders[i].collider.gameObject != colliders[j].collider.gameObject && Overlap(colliders[i].bounds, colliders[j].bounds))
+                        now.Add((colliders[i].collider, colliders[j].collider));
             foreach (var (a, b) in now.Where(pair => !touching.Contains(pair)).ToList())
             {
                 if (a.isTrigger || b.isTrigger)
@@ -147,12 +147,12 @@ namespace UnityEngine
             touching = now;
         }
 
-        static void Pointer(List<Collider2D> colliders)
+        static void Pointer(List<(Collider2D collider, (Vector3, Vector3) bounds)> colliders)
         {
             var camera = objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => !(c is null));
             if (camera is null) return;
             var point = camera.ScreenToWorldPoint(Input.mousePosition);
-            var under = colliders.Where(c => Overlap(c.Bounds(), (point, point))).ToHashSet();
+            var under = colliders.Where(c => Overlap(c.bounds, (point, point))).Select(c => c.collider).ToHashSet();
             foreach (var left in hovered.Where(c => !c.destroyed && !under.Contains(c)).ToList()) SendAll(left.gameObject, "OnMouseExit");
             foreach (var entered in under.Where(c => !hovered.Contains(c)).ToList()) SendAll(entered.gameObject, "OnMouseEnter");
             hovered = under;

@@ -17,12 +17,14 @@ public class GameTests
         foreach (var line in lines) Program.Run(line);
     }
 
-    static string Log(params string[] lines)
+    static string Log(params string[] lines) => Capture(() => Run(lines));
+
+    static string Capture(Action action)
     {
         var log = new StringWriter();
         var console = Console.Out;
         Console.SetOut(log);
-        try { Run(lines); }
+        try { action(); }
         finally { Console.SetOut(console); }
         return log.ToString();
     }
@@ -245,12 +247,8 @@ public class GameTests
     {
         var enemy = game.waveSpawner.waves[0].enemies[0].Value[0].enemy;
         var controller = UnityEngine.Object.Instantiate(enemy.prefab, game.waveSpawner.transform).GetComponent<EnemyController>();
-        var log = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(log);
-        controller.Init(Vector3.zero, 0, 4, 1, 10, EnemyDirection.LEFT);
-        Console.SetOut(console);
-        Assert.Equal("Error: Invalid travel time for enemy" + Environment.NewLine, log.ToString());
+        var log = Capture(() => controller.Init(Vector3.zero, 0, 4, 1, 10, EnemyDirection.LEFT));
+        Assert.Equal("Error: Invalid travel time for enemy" + Environment.NewLine, log);
         Assert.Equal((0, 0, 0f), (controller.HP, controller.Reward, controller.transform.rotation.eulerAngles.y));
     }
 }
