@@ -10,13 +10,14 @@ public class HouseBodyController : MonoBehaviour
     private void OnMouseEnter()
     {
         Debug.Log($"Entered house collider");
-        // Moving the pointer off the house turns arm tracking back on.
-        houseController.UpdateArms = false;
+        // Moving the pointer off the house lets the arms follow again, unless the game keeps them
+        // frozen.
+        houseController.pointerOverBody = true;
     }
 
     private void OnMouseExit()
     {
         Debug.Log($"Exited house collider");
-        houseController.UpdateArms = true;
+        houseController.pointerOverBody = false;
     }
 }

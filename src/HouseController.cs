@@ -61,6 +61,7 @@ public class HouseController : MonoBehaviour
     public ArmUpgrade currentUpgrade;
 
 	private bool updateArms;
+	public bool pointerOverBody;
 
 	public bool UpdateArms
 	{
@@ -87,8 +88,8 @@ public class HouseController : MonoBehaviour
 	void Update()
 	{
 		// Arms stay frozen until UpdateArms is set true, so nothing follows the mouse or punches
-		// before the game starts.
-		if(updateArms)
+		// before the game starts, and also while the pointer is over the house body.
+		if(updateArms && !pointerOverBody)
 		{
 			Vector3 mouseWorldPosition = gameManager.GetMouseWorldPosition();
 			// Screen side picks the arm: positive world x drives the right arm, negative the left,

@@ -70,8 +70,11 @@ public class GameTests
     [Fact]
     public void EachArmFollowsThePointerOnItsOwnHalfAndTheHouseBodyStopsThem()
     {
-        StartTutorial();
         var house = game.houseController;
+        // Leaving the house body while the first popup holds the arms leaves them held.
+        Run("click 0", "wait 5", "mouse 960 378", "mouse 300 900", "wait 0.1");
+        Assert.Equal(ArmState.NONE, house.leftArmState);
+        Run("press OK", "wait 0.6");
         Run("mouse 300 900");
         Assert.Equal((ArmState.UP, ArmState.NONE), (house.leftArmState, house.rightArmState));
         Assert.Equal("leftForearmUp", house.leftForearm.GetComponent<SpriteRenderer>().sprite.name);
@@ -82,9 +85,9 @@ public class GameTests
         Assert.Equal(ArmState.UP, house.rightArmState);
 
         Assert.Contains("Entered house collider", Log("mouse 960 378"));
-        Assert.False(house.UpdateArms);
+        Run("mouse 1100 200");
+        Assert.Equal(ArmState.UP, house.rightArmState);
         Assert.Contains("Exited house collider", Log("mouse 1600 100"));
-        Assert.True(house.UpdateArms);
         Assert.Equal(ArmState.DOWN, house.rightArmState);
     }
 
