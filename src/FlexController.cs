@@ -86,6 +86,9 @@ public class FlexController : MonoBehaviour
             flexText.transform.position = originalPos;
             // Scale is snapped back to one because the last pulse leaves it at 0.8.
             flexText.transform.DOScale(Vector3.one, 0f);
+            // Alpha is restored because the first two texts end faded out.
+            gjText.DOFade(1f, 0f);
+            nowText.DOFade(1f, 0f);
             // Runs after the texts are hidden and reset, so the callback may start the sequence
             // again.
             callback();

@@ -198,6 +198,8 @@ public class GameTests
         Assert.True(Shows("GoodJob") || Shows("Now") || Shows("FlexText"));
         Run("wait 11");
         Assert.Equal("0", game.uiController.WaveClearedText.text);
+        // The faded texts are shown again the next time.
+        Assert.Equal((1f, 1f), (game.flexController.gjText.color.a, game.flexController.nowText.color.a));
         Run("press Next", "wait 3.6");
         Assert.False(game.uiController.WaveClearedGameObject.activeSelf);
         Assert.Equal("SouthWest", Enemies().Single().transform.parent.name);
