@@ -2,7 +2,9 @@ using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -358,7 +360,9 @@ public class GameManager : MonoBehaviour
 
     public void QuitGame()
     {
+#if UNITY_EDITOR
         EditorApplication.isPlaying = false;
+#endif
         Application.Quit();
     }
 

@@ -1,4 +1,4 @@
-// Stand-ins for Unity's UI (UnityEngine.UI), TextMeshPro (TMPro) and the editor (UnityEditor): plain
+// Stand-ins for Unity's UI (UnityEngine.UI) and TextMeshPro (TMPro): plain
 // replacements with only what the game's scripts and its start call.
 using UnityEngine;
 using UnityEngine.Events;
@@ -28,18 +28,5 @@ namespace TMPro
     public class TextMeshProUGUI : Graphic
     {
         public string text = "";
-    }
-}
-
-namespace UnityEditor
-{
-    public static class EditorApplication
-    {
-        // Setting it false ends play, as Application.Quit does.
-        public static bool isPlaying
-        {
-            get => Application.isPlaying;
-            set => Application.isPlaying = value;
-        }
     }
 }
