@@ -274,9 +274,9 @@ public class GameManager : MonoBehaviour
         if (currentDayPhase != dayCycle)
         {
             if (dayCycle == DayCycle.NIGHT)
-                seq.Append(dayNightObject.transform.DORotate(nightRotation, 1.5f, RotateMode.FastBeyond360)).SetRelative().SetEase(Ease.InSine);
+                seq.Append(dayNightObject.transform.DORotate(nightRotation, 1.5f, RotateMode.FastBeyond360).SetRelative()).SetEase(Ease.InSine);
             else
-                seq.Append(dayNightObject.transform.DORotate(dayRotation, 1.5f, RotateMode.FastBeyond360)).SetRelative().SetEase(Ease.InSine);
+                seq.Append(dayNightObject.transform.DORotate(dayRotation, 1.5f, RotateMode.FastBeyond360).SetRelative()).SetEase(Ease.InSine);
         }
         seq.AppendCallback(() =>
         {

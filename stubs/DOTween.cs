@@ -143,16 +143,17 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        // On a sequence, these set every tween in it.
+        // On a sequence, this sets every tween in it.
         public static T SetEase<T>(this T tween, Ease ease) where T : Tween
         {
             foreach (var part in tween.Parts()) part.ease = ease;
             return tween;
         }
 
+        // As in DOTween, this has no effect on a sequence.
         public static T SetRelative<T>(this T tween) where T : Tween
         {
-            foreach (var part in tween.Parts()) part.relative = true;
+            if (tween is Tweener) tween.relative = true;
             return tween;
         }
     }
