@@ -56,6 +56,7 @@ public class GameManager : MonoBehaviour
 
     public int currentWaveAfterTutorial;
     private DayCycle currentDayPhase;
+    private bool armsFollowedBeforePause;
     public static GameManager Instance { get { return _instance; } }
     #endregion
 
@@ -351,6 +352,9 @@ public class GameManager : MonoBehaviour
     #region General UI
     public void ShowPauseGamePopup()
     {
+        // Taken only on the first Escape, as a second one while paused would find the arms stopped.
+        if (!uiController.PauseGamePopup.activeSelf)
+            armsFollowedBeforePause = houseController.UpdateArms;
         uiController.PauseGamePopup.SetActive(true);
         // A time scale of zero freezes movement scaled by deltaTime, so enemies stop while the
         // popup is shown.
@@ -369,8 +373,10 @@ public class GameManager : MonoBehaviour
     public void ResumeGame()
     {
         uiController.PauseGamePopup.SetActive(false);
-        Time.timeScale = 1f;
-        houseController.UpdateArms = true;
+        // An open popup keeps the game paused, and the arms follow again only if they did before
+        // the pause or something turned them on during it, such as a closed popup.
+        Time.timeScale = uiController.PopupManager.popups.Count > 0 ? 0f : 1f;
+        houseController.UpdateArms = houseController.UpdateArms || armsFollowedBeforePause;
     }
     #endregion
 

@@ -10,9 +10,9 @@ public class PopupController : MonoBehaviour
 
 	public void ClosePopup()
 	{
-		// Undoes the pause that SpawnPopup sets; closing any one popup resumes the game even if
-		// others are still open.
-		Time.timeScale = 1f;
+		// Undoes the pause that SpawnPopup sets, once no other popup is still open.
+		if (GameManager.Instance.uiController.PopupManager.popups.TrueForAll(popup => popup == this))
+			Time.timeScale = 1f;
 		Destroy(gameObject);
 	}
 }
