@@ -25,15 +25,14 @@ public class StaminaController : MonoBehaviour
 
     public void AddStamina()
     {
-        // Clamped to staminaMax, but the bar and the glow divide by 100, so they only read right
-        // when staminaMax is 100.
+        // Clamped to staminaMax; the bar and the glow show the share of it.
         currentStamina = Mathf.Clamp(currentStamina + staminaPerTap, 0f, staminaMax);
 
         var sequence = DOTween.Sequence();
         // Fill tweens to the new level while the generator glows in proportion, then the glow
         // fades out.
-        sequence.Append(staminaFill.DOFillAmount(currentStamina / 100f, .5f));
-        sequence.Join(generatorEffect.DOFade(currentStamina / 100f, .5f));
+        sequence.Append(staminaFill.DOFillAmount(currentStamina / staminaMax, .5f));
+        sequence.Join(generatorEffect.DOFade(currentStamina / staminaMax, .5f));
         sequence.Append(generatorEffect.DOFade(0, .2f));
     }
 
@@ -66,7 +65,8 @@ public class StaminaController : MonoBehaviour
         // the drain is negative.
         currentStamina = Mathf.Clamp(currentStamina - staminaToDecrease, 0f, currentStamina);
 
-        // Set directly every frame, which overrides the fill tween that AddStamina starts.
-        staminaFill.fillAmount = currentStamina / 100f;
+        // Lowered every frame as stamina drains, but never raised here, so the fill tween that
+        // AddStamina starts still shows.
+        staminaFill.fillAmount = Mathf.Min(staminaFill.fillAmount, currentStamina / staminaMax);
     }
 }

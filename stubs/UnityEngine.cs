@@ -225,6 +225,7 @@ namespace UnityEngine
         public const float Rad2Deg = 57.29578f, Deg2Rad = 0.01745329f;
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static float Min(float a, float b) => Math.Min(a, b);
     }
 
     public static class Time
