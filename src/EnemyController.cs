@@ -104,7 +104,7 @@ public class EnemyController : MonoBehaviour
 
                 Sequence showDamageEffect = DOTween.Sequence();
                 showDamageEffect.Append(damageEffect.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.3f));
-                showDamageEffect.Append(damageEffect.transform.DOScale(new Vector3(1f, 1f, 1f), 0.3f));
+                showDamageEffect.Append(damageEffect.transform.DOScale(Vector3.one, 0.3f));
                 showDamageEffect.AppendCallback(() =>
                 {
                     damageEffect.gameObject.SetActive(false);
