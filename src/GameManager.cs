@@ -260,8 +260,7 @@ public class GameManager : MonoBehaviour
         Vector3 mouseWorldPosition = gameCamera.ScreenToWorldPoint(Input.mousePosition);
         // The z value is replaced with the negated camera z, which puts the point in front of the
         // camera for arm tracking.
-        Vector3 v = new Vector3(mouseWorldPosition.x, mouseWorldPosition.y, -gameCamera.transform.position.z);
-        return v;
+        return new Vector3(mouseWorldPosition.x, mouseWorldPosition.y, -gameCamera.transform.position.z);
     }
     #endregion
 
