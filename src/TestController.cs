@@ -13,8 +13,8 @@ public class TestController : MonoBehaviour
 	private void Update()
 	{
 		// Moves straight down at speed units per second regardless of frame rate.
-		var distance = this.transform.position.y - speed * Time.deltaTime;
-		var newPosition = new Vector3(this.transform.position.x, distance, this.transform.position.z);
+		var newY = this.transform.position.y - speed * Time.deltaTime;
+		var newPosition = new Vector3(this.transform.position.x, newY, this.transform.position.z);
 		this.transform.position = newPosition;
 	}
 }
