@@ -31,13 +31,13 @@ public class WaveSpawner : MonoBehaviour
 		{
 			// Reset before the coroutines start; each one adds its own count when it begins.
 			currentAliveEnemies = 0;
-			foreach (var spawnLocationEnemiesTuple in waveToSpawn.enemies)
+			foreach (var spawnLocationEnemyTuple in waveToSpawn.enemies)
 			{
-				foreach (var spawnLocationEnemySpawnTuple in spawnLocationEnemiesTuple.Value)
+				foreach (var enemySpawn in spawnLocationEnemyTuple.Value)
 				{
-					StartCoroutine(SpawnEnemyType(spawnLocationEnemiesTuple.Key,
-						spawnLocationEnemySpawnTuple.enemy, enemyTarget.position, spawnLocationEnemySpawnTuple.count, 
-						spawnLocationEnemySpawnTuple.spawnInterval, spawnLocationEnemySpawnTuple.initialSpawnDelay));
+					StartCoroutine(SpawnEnemyType(spawnLocationEnemyTuple.Key,
+						enemySpawn.enemy, enemyTarget.position, enemySpawn.count, 
+						enemySpawn.spawnInterval, enemySpawn.initialSpawnDelay));
 				}
 			}
 			
